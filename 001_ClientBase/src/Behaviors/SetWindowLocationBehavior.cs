@@ -1,0 +1,107 @@
+using Client.Base.Base;
+using System.Windows;
+using System.Windows.Interactivity;
+
+namespace Client.Base.Behaviors {
+
+    public enum WindowLocation {
+        TopLeft,
+        TopRight,
+        BottomLeft,
+        BottomRight,
+        Center
+    }
+
+    /// <summary>
+    /// Places the window in a corner or the centre of the primary screen on Loaded, and again when
+    /// Location changes after attach.
+    /// </summary>
+    public class SetWindowLocationBehavior : Behavior<Window> {
+
+        public WindowLocation Location {
+            get { return (WindowLocation)GetValue(LocationProperty); }
+            set { SetValue(LocationProperty, value); }
+        }
+
+        public static readonly DependencyProperty LocationProperty =
+            DependencyProperty.Register("Location", typeof(WindowLocation), typeof(SetWindowLocationBehavior),
+                new PropertyMetadata(WindowLocation.BottomRight,new PropertyChangedCallback((s, e) => {
+                    if (e.NewValue != e.OldValue) {
+                        if (e.NewValue is WindowLocation newLocation) {
+                            SetWindowLocationBehavior behavior = s as SetWindowLocationBehavior;
+                            // AssociatedObject is null before attach, so an early Location only
+                            // takes effect on Loaded.
+                            if (behavior != null && behavior.AssociatedObject != null) {
+                                Vector Loc = behavior.SetLocation(newLocation);
+                                behavior.AssociatedObject.Top = Loc.Y;
+                                behavior.AssociatedObject.Left = Loc.X;
+                            }
+                        }
+                    }
+                })));
+
+        public SetWindowLocationBehavior() {
+        }
+
+        protected override void OnAttached() {
+            base.OnAttached();
+            this.AssociatedObject.Loaded += AssociatedObject_Loaded;
+        }
+
+        private void AssociatedObject_Loaded(object sender, RoutedEventArgs e) {
+            // Placement waits for Loaded because ActualWidth and ActualHeight are 0 before the
+            // first layout.
+            Vector Loc = SetLocation(this.Location);
+            this.AssociatedObject.Left = Loc.X;
+            this.AssociatedObject.Top = Loc.Y;
+        }
+
+        /// <summary>
+        /// Only a bottom taskbar moves the window, and any other taskbar position returns (0,0).
+        /// With a 1920x1080 screen, a 40 taskbar and a 300x200 window, BottomRight gives Left 1620
+        /// and Top 840.
+        /// </summary>
+        private Vector SetLocation(WindowLocation location) {
+            double Top=0, Left=0;
+            TaskBarLocation Baraction = TaskBarHelper.GetTaskBarLocation();
+            System.Drawing.Rectangle PrScreenBounds = System.Windows.Forms.Screen.PrimaryScreen.Bounds;
+            System.Drawing.Size TaskSize = TaskBarHelper.getCurTaskbarSize();
+            switch (Baraction) {
+                case TaskBarLocation.Bottom:
+                    switch (location) {
+                        case WindowLocation.TopLeft:
+                            break;
+                        case WindowLocation.TopRight:
+                            Left = PrScreenBounds.Width - this.AssociatedObject.ActualWidth;
+                            break;
+                        case WindowLocation.BottomLeft:
+                            Top = PrScreenBounds.Height - this.AssociatedObject.ActualHeight - TaskSize.Height;
+                            break;
+                        case WindowLocation.BottomRight:
+                            Left = PrScreenBounds.Width - this.AssociatedObject.ActualWidth;
+                            Top = PrScreenBounds.Height - this.AssociatedObject.ActualHeight - TaskSize.Height;
+                            break;
+                        case WindowLocation.Center:
+                            // Centre for the same numbers is (1920-300)/2 = 810 and
+                            // (1080-200-40)/2 = 420.
+                            Left = (PrScreenBounds.Width - this.AssociatedObject.ActualWidth) / 2;
+                            Top = (PrScreenBounds.Height - this.AssociatedObject.ActualHeight - TaskSize.Height) / 2;
+                            break;
+                        default:
+                            break;
+                    }
+                    break;
+                case TaskBarLocation.Top:
+                    break;
+                case TaskBarLocation.Left:
+                    break;
+                case TaskBarLocation.Right:
+                    break;
+                default:
+                    break;
+            }
+
+            return new Vector() { X = Left, Y = Top };
+        }
+    }
+}
