@@ -478,13 +478,13 @@ namespace Core.ClientService.Client
         }
 
         /// <summary>
-        /// This gives a timestamp-named folder under _tempFolder. Two calls within the same
-        /// timestamp resolution get the same folder, and extracting into "tgt" would then collide.
+        /// This gives a timestamp-named folder under _tempFolder that does not exist yet, so a
+        /// second call within the same timestamp gets a folder of its own.
         /// </summary>
         private static string GetNewTempDir()
         {
             var timeStamp = OtherExtensions.GetTimeStampString();
-            return Path.Combine(_tempFolder, timeStamp);
+            return Path.Combine(_tempFolder, timeStamp).GetNotExistDirPath();
         }
 
         /// <summary>
@@ -780,9 +780,8 @@ namespace Core.ClientService.Client
                 //download
                 using (r.Stream)
                 {
-                    // The same timestamp folder helper is called a second time here. If the call
-                    // falls within the same timestamp as uploadTempDir, both paths point to the
-                    // same folder and the delete below removes the download too.
+                    // uploadTempDir exists by now, so this folder is another one and survives the
+                    // delete below.
                     tempDir = GetNewTempDir();
 
                     zipFullPath = Path.Combine(tempDir, "Download.zip");
