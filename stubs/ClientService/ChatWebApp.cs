@@ -44,7 +44,7 @@ namespace ClientService.StandIn
                 var (status, body) = (404, "");
                 if (request.HttpMethod == "POST" && request.Url.AbsolutePath == "/login")
                 {
-                    var login = await JsonSerializer.DeserializeAsync<Login>(request.InputStream);
+                    var login = await JsonSerializer.DeserializeAsync<Login>(request.InputStream, JsonSerializerOptions.Web);
                     var user = _settings.Users.FirstOrDefault(u => u.Name == login.Account && u.Password == login.Password);
                     if (user == null)
                         status = 401;
