@@ -1,3 +1,4 @@
+// Stand-in for the translation and document service: its settings, with the users it knows.
 using System.Collections.Generic;
 using System.Text.Json;
 using Core.ClientService.Model;
