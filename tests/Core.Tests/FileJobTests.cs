@@ -44,7 +44,8 @@ namespace Core.Tests
             Assert.Equal(100, steps[^1].Progress);
             Assert.Equal(CS_MergeTranslateStep.Complete, steps[^1].Step);
             Assert.True(steps.Zip(steps.Skip(1)).All(p => p.First.Progress <= p.Second.Progress));
-            Assert.Contains(steps, s => s.Step == CS_MergeTranslateStep.MergeFile);
+            // The split ends at 10, the parts at 90 and the merge at 100.
+            Assert.Equal(new[] { 10d, 90, 100, 100 }, steps.GroupBy(s => s.Step).Select(g => g.Max(s => s.Progress)));
         }
 
         [Fact]
