@@ -28,6 +28,7 @@ namespace Core.ClientService.Client
     {
         private const string UberTraceId = "uber-trace-id";
         private static readonly LogWrapper Log = new LogWrapper("ClientProxy");
+        private static readonly SemaphoreSlim TraceIdLock = new SemaphoreSlim(1, 1);
         private static string _host;
         private static int _port;
         private static string _tempFolder;
@@ -72,7 +73,8 @@ namespace Core.ClientService.Client
             var ctx = new SpanContext(traceId, spanId, default(SpanId), SpanContextFlags.Sampled);
             var value = ctx.ContextAsString();
             // Add throws if the key is already present. Each AddTraceIdToHeader therefore has to
-            // be paired with ClearTraceIdFromHeader in a finally block, or the next call fails.
+            // be paired with ClearTraceIdFromHeader in a finally block, or the next call fails, and
+            // runs under TraceIdLock, since the header dictionary is shared by all calls.
             _clientProxy.AdditionHeader.Add(UberTraceId, value);
         }
 
@@ -275,7 +277,8 @@ namespace Core.ClientService.Client
         /// This runs the whole split–translate–merge flow under one trace id. The server splits the
         /// file into count parts, each part is downloaded in order, and docx or pptx results with
         /// more than one part are then merged on the server. It returns the path of the final file,
-        /// or null when count is 0.
+        /// or null when count is 0. A second call waits until the first is done, so that each keeps
+        /// its own trace id.
         /// </summary>
         public static async Task<string> MergeTranslateFileAsync(Guid messageId, bool isDetectSrcLanguage,
             string srcFullPath, string tgtDir, TgtFileTypeForPdfOrImage tgtFileTypeForPdfOrImage,
@@ -288,6 +291,7 @@ namespace Core.ClientService.Client
             Action<string> splitFileTranslated = null,
             CancellationToken token = default)
         {
+            await TraceIdLock.WaitAsync(token);
             try
             {
                 AddTraceIdToHeader();
@@ -320,7 +324,14 @@ namespace Core.ClientService.Client
             }
             finally
             {
-                ClearTraceIdFromHeader();
+                try
+                {
+                    ClearTraceIdFromHeader();
+                }
+                finally
+                {
+                    TraceIdLock.Release();
+                }
             }
         }
 

@@ -49,6 +49,14 @@ namespace Core.Tests
         }
 
         [Fact]
+        public async Task TwoMergeTranslationsAtOnceBothFinish()
+        {
+            await LoginAsync();
+            var paths = await Task.WhenAll(TranslateAsync(Write("a.txt", "a\n"), null), TranslateAsync(Write("b.txt", "b\n"), null));
+            Assert.Equal(new[] { "[EN] a", "[EN] b" }, paths.Select(File.ReadAllText));
+        }
+
+        [Fact]
         public async Task ASinglePartIsNotMergedAndAPdfBecomesWord()
         {
             await LoginAsync();
