@@ -2,6 +2,7 @@ using Client.Base.Base;
 using System;
 using System.Windows;
 using System.Windows.Interactivity;
+using System.Windows.Media;
 
 namespace Client.Base.Behaviors {
 
@@ -28,27 +29,29 @@ namespace Client.Base.Behaviors {
             // up at the next change.
             Client.Base.Base.TaskBarLocation taskBarLocation = Client.Base.Base.TaskBarHelper.GetTaskBarLocation();
             TaskbarSize = Client.Base.Base.TaskBarHelper.getCurTaskbarSize();
+            // The taskbar is measured in pixels and the margin in device-independent units.
+            DpiScale Dpi = VisualTreeHelper.GetDpi(this.AssociatedObject);
             if (taskBarLocation == TaskBarLocation.Bottom) {
                 if (ownerWindow.WindowState == WindowState.Maximized) {
-                    this.AssociatedObject.Margin = new Thickness(0, 0, 0, TaskbarSize.Height);
+                    this.AssociatedObject.Margin = new Thickness(0, 0, 0, TaskbarSize.Height / Dpi.DpiScaleY);
                 } else {
                     this.AssociatedObject.Margin = new Thickness(0);
                 }
             } else if (taskBarLocation == TaskBarLocation.Top) {
                 if (ownerWindow.WindowState == WindowState.Maximized) {
-                    this.AssociatedObject.Margin = new Thickness(0, TaskbarSize.Height, 0, 0);
+                    this.AssociatedObject.Margin = new Thickness(0, TaskbarSize.Height / Dpi.DpiScaleY, 0, 0);
                 } else {
                     this.AssociatedObject.Margin = new Thickness(0);
                 }
             } else if (taskBarLocation == TaskBarLocation.Left) {
                 if (ownerWindow.WindowState == WindowState.Maximized) {
-                    this.AssociatedObject.Margin = new Thickness(TaskbarSize.Width, 0, 0, 0);
+                    this.AssociatedObject.Margin = new Thickness(TaskbarSize.Width / Dpi.DpiScaleX, 0, 0, 0);
                 } else {
                     this.AssociatedObject.Margin = new Thickness(0);
                 }
             } else {
                 if (ownerWindow.WindowState == WindowState.Maximized) {
-                    this.AssociatedObject.Margin = new Thickness(0, 0, TaskbarSize.Width, 0);
+                    this.AssociatedObject.Margin = new Thickness(0, 0, TaskbarSize.Width / Dpi.DpiScaleX, 0);
                 } else {
                     this.AssociatedObject.Margin = new Thickness(0);
                 }

@@ -1,6 +1,7 @@
 using Client.Base.Base;
 using System.Windows;
 using System.Windows.Interactivity;
+using System.Windows.Media;
 
 namespace Client.Base.Behaviors {
 
@@ -58,34 +59,37 @@ namespace Client.Base.Behaviors {
 
         /// <summary>
         /// Only a bottom taskbar moves the window, and any other taskbar position returns (0,0).
-        /// With a 1920x1080 screen, a 40 taskbar and a 300x200 window, BottomRight gives Left 1620
-        /// and Top 840.
+        /// Screen and taskbar pixels are turned into device-independent units first. With a
+        /// 1920x1080 screen, a 40 taskbar and a 300x200 window at 100 percent, BottomRight gives
+        /// Left 1620 and Top 840.
         /// </summary>
         private Vector SetLocation(WindowLocation location) {
             double Top=0, Left=0;
             TaskBarLocation Baraction = TaskBarHelper.GetTaskBarLocation();
             System.Drawing.Rectangle PrScreenBounds = System.Windows.Forms.Screen.PrimaryScreen.Bounds;
             System.Drawing.Size TaskSize = TaskBarHelper.getCurTaskbarSize();
+            DpiScale Dpi = VisualTreeHelper.GetDpi(this.AssociatedObject);
+            double ScreenWidth = PrScreenBounds.Width / Dpi.DpiScaleX, ScreenHeight = PrScreenBounds.Height / Dpi.DpiScaleY, TaskHeight = TaskSize.Height / Dpi.DpiScaleY;
             switch (Baraction) {
                 case TaskBarLocation.Bottom:
                     switch (location) {
                         case WindowLocation.TopLeft:
                             break;
                         case WindowLocation.TopRight:
-                            Left = PrScreenBounds.Width - this.AssociatedObject.ActualWidth;
+                            Left = ScreenWidth - this.AssociatedObject.ActualWidth;
                             break;
                         case WindowLocation.BottomLeft:
-                            Top = PrScreenBounds.Height - this.AssociatedObject.ActualHeight - TaskSize.Height;
+                            Top = ScreenHeight - this.AssociatedObject.ActualHeight - TaskHeight;
                             break;
                         case WindowLocation.BottomRight:
-                            Left = PrScreenBounds.Width - this.AssociatedObject.ActualWidth;
-                            Top = PrScreenBounds.Height - this.AssociatedObject.ActualHeight - TaskSize.Height;
+                            Left = ScreenWidth - this.AssociatedObject.ActualWidth;
+                            Top = ScreenHeight - this.AssociatedObject.ActualHeight - TaskHeight;
                             break;
                         case WindowLocation.Center:
                             // Centre for the same numbers is (1920-300)/2 = 810 and
                             // (1080-200-40)/2 = 420.
-                            Left = (PrScreenBounds.Width - this.AssociatedObject.ActualWidth) / 2;
-                            Top = (PrScreenBounds.Height - this.AssociatedObject.ActualHeight - TaskSize.Height) / 2;
+                            Left = (ScreenWidth - this.AssociatedObject.ActualWidth) / 2;
+                            Top = (ScreenHeight - this.AssociatedObject.ActualHeight - TaskHeight) / 2;
                             break;
                         default:
                             break;
