@@ -414,11 +414,11 @@ namespace Core.ClientService.Client
         private static async Task<string> MergeFileAsync(Guid messageId, string tgtDir,
             Action<StepInfo<CS_MergeFileStep>> cb, CancellationToken token, string engineType = null)
         {
-            var translateFilePara = new MergeFileParam()
+            var mergeFileParam = new MergeFileParam()
             {
                 MessageId = messageId
             };
-            var r = await Proxy.MergeFileAsync(translateFilePara,
+            var r = await Proxy.MergeFileAsync(mergeFileParam,
                     i => cb?.Invoke(i.To<CS_MergeFileStep>()), token);
 
 
@@ -568,16 +568,16 @@ namespace Core.ClientService.Client
             }
 
             //解压
-            var xmltemp = Path.Combine(tempDir, "tgt");
-            ZipFile.ExtractToDirectory(zipFullPath, xmltemp);
-            DirectoryHelper.CopyFolder(xmltemp, tgtDir);
+            var extractDir = Path.Combine(tempDir, "tgt");
+            ZipFile.ExtractToDirectory(zipFullPath, extractDir);
+            DirectoryHelper.CopyFolder(extractDir, tgtDir);
 
             if (cb != null) Prog.Set(cb, CS_PdfConvertStep.Complete, 100);
         }
 
         public static async Task ToPdfAsync(Guid messageId, string srcFullPath, string tgtDir, Action<StepInfo<CS_PdfConvertStep>> cb = null, CancellationToken token = default)
         {
-            var pdfConvertParam = new ToPdfParam
+            var toPdfParam = new ToPdfParam
             {
                 MessageId = messageId,
                 FileName = Path.GetFileName(srcFullPath)
@@ -585,7 +585,7 @@ namespace Core.ClientService.Client
             using var stream =
                 File.Open(srcFullPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             //获取结果
-            var r = await Proxy.ToPdfAsync(pdfConvertParam, stream,
+            var r = await Proxy.ToPdfAsync(toPdfParam, stream,
                 i => cb?.Invoke(i.To<CS_PdfConvertStep>()),
                 token);
             string zipFullPath, tempDir;
@@ -602,16 +602,16 @@ namespace Core.ClientService.Client
             }
 
             //解压
-            var xmltemp = Path.Combine(tempDir, "tgt");
-            ZipFile.ExtractToDirectory(zipFullPath, xmltemp);
-            DirectoryHelper.CopyFolder(xmltemp, tgtDir);
+            var extractDir = Path.Combine(tempDir, "tgt");
+            ZipFile.ExtractToDirectory(zipFullPath, extractDir);
+            DirectoryHelper.CopyFolder(extractDir, tgtDir);
 
             if (cb != null) Prog.Set(cb, CS_PdfConvertStep.Complete, 100);
         }
 
         public static async Task PdfToImagePdfAsync(Guid messageId, string srcFullPath, string tgtDir, Action<StepInfo<CS_PdfConvertStep>> cb = null, CancellationToken token = default)
         {
-            var pdfConvertParam = new ToPdfParam
+            var toPdfParam = new ToPdfParam
             {
                 MessageId = messageId,
                 FileName = Path.GetFileName(srcFullPath)
@@ -619,7 +619,7 @@ namespace Core.ClientService.Client
             using var stream =
                 File.Open(srcFullPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             //获取结果
-            var r = await Proxy.PdfToImagePdfAsync(pdfConvertParam, stream,
+            var r = await Proxy.PdfToImagePdfAsync(toPdfParam, stream,
                 i => cb?.Invoke(i.To<CS_PdfConvertStep>()),
                 token);
             string zipFullPath, tempDir;
@@ -636,16 +636,16 @@ namespace Core.ClientService.Client
             }
 
             //解压
-            var xmltemp = Path.Combine(tempDir, "tgt");
-            ZipFile.ExtractToDirectory(zipFullPath, xmltemp);
-            DirectoryHelper.CopyFolder(xmltemp, tgtDir);
+            var extractDir = Path.Combine(tempDir, "tgt");
+            ZipFile.ExtractToDirectory(zipFullPath, extractDir);
+            DirectoryHelper.CopyFolder(extractDir, tgtDir);
 
             if (cb != null) Prog.Set(cb, CS_PdfConvertStep.Complete, 100);
         }
 
         public static async Task ExtractPdfPagesAsync(Guid messageId, string srcFullPath, string tgtDir, List<int> pageNumList, Action<StepInfo<CS_PdfConvertStep>> cb = null, CancellationToken token = default)
         {
-            var pdfConvertParam = new ExtractPdfParam
+            var extractPdfParam = new ExtractPdfParam
             {
                 MessageId = messageId,
                 FileName = Path.GetFileName(srcFullPath),
@@ -654,7 +654,7 @@ namespace Core.ClientService.Client
             using var stream =
                 File.Open(srcFullPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             //获取结果
-            var r = await Proxy.ExtractPdfPagesAsync(pdfConvertParam, stream,
+            var r = await Proxy.ExtractPdfPagesAsync(extractPdfParam, stream,
                 i => cb?.Invoke(i.To<CS_PdfConvertStep>()),
                 token);
             string zipFullPath, tempDir;
@@ -671,9 +671,9 @@ namespace Core.ClientService.Client
             }
 
             //解压
-            var xmltemp = Path.Combine(tempDir, "tgt");
-            ZipFile.ExtractToDirectory(zipFullPath, xmltemp);
-            DirectoryHelper.CopyFolder(xmltemp, tgtDir);
+            var extractDir = Path.Combine(tempDir, "tgt");
+            ZipFile.ExtractToDirectory(zipFullPath, extractDir);
+            DirectoryHelper.CopyFolder(extractDir, tgtDir);
 
             if (cb != null) Prog.Set(cb, CS_PdfConvertStep.Complete, 100);
         }
@@ -682,7 +682,7 @@ namespace Core.ClientService.Client
             List<PdfPageRotate> rotateList, Action<StepInfo<CS_PdfConvertStep>> cb = null,
             CancellationToken token = default)
         {
-            var pdfConvertParam = new PdfRotateParam
+            var pdfRotateParam = new PdfRotateParam
             {
                 MessageId = messageId,
                 FileName = Path.GetFileName(srcFullPath),
@@ -691,7 +691,7 @@ namespace Core.ClientService.Client
             using var stream =
                 File.Open(srcFullPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             //获取结果
-            var r = await Proxy.PdfRotateAsync(pdfConvertParam, stream,
+            var r = await Proxy.PdfRotateAsync(pdfRotateParam, stream,
                 i => cb?.Invoke(i.To<CS_PdfConvertStep>()),
                 token);
             string zipFullPath, tempDir;
@@ -708,9 +708,9 @@ namespace Core.ClientService.Client
             }
 
             //解压
-            var xmlTemp = Path.Combine(tempDir, "tgt");
-            ZipFile.ExtractToDirectory(zipFullPath, xmlTemp);
-            DirectoryHelper.CopyFolder(xmlTemp, tgtDir);
+            var extractDir = Path.Combine(tempDir, "tgt");
+            ZipFile.ExtractToDirectory(zipFullPath, extractDir);
+            DirectoryHelper.CopyFolder(extractDir, tgtDir);
 
             if (cb != null) Prog.Set(cb, CS_PdfConvertStep.Complete, 100);
         }
@@ -744,9 +744,9 @@ namespace Core.ClientService.Client
             }
 
             //解压
-            var xmltemp = Path.Combine(tempDir, "tgt");
-            ZipFile.ExtractToDirectory(zipFullPath, xmltemp);
-            DirectoryHelper.CopyFolder(xmltemp, tgtDir);
+            var extractDir = Path.Combine(tempDir, "tgt");
+            ZipFile.ExtractToDirectory(zipFullPath, extractDir);
+            DirectoryHelper.CopyFolder(extractDir, tgtDir);
 
             if (cb != null) Prog.Set(cb, CS_PdfConvertStep.Complete, 100);
         }
@@ -765,13 +765,13 @@ namespace Core.ClientService.Client
 
             var zipFullPath = Path.Combine(uploadTempDir, "MergePdf.zip");
 
-            using (var fs = ZipFile.Open(zipFullPath, ZipArchiveMode.Create))
+            using (var zip = ZipFile.Open(zipFullPath, ZipArchiveMode.Create))
             {
                 for (var i = 0; i < srcFullPathList.Count; i++)
                 {
                     // Entries are named by index rather than by original file name, so two sources
                     // that share a name do not clash inside the zip.
-                    fs.CreateEntryFromFile(srcFullPathList[i], i + Path.GetExtension(srcFullPathList[i]));
+                    zip.CreateEntryFromFile(srcFullPathList[i], i + Path.GetExtension(srcFullPathList[i]));
                 }
             }
 
@@ -808,9 +808,9 @@ namespace Core.ClientService.Client
             await FileHelper.DeleteDirectoryAsync(uploadTempDir);
 
             //解压
-            var xmlTemp = Path.Combine(tempDir, "tgt");
-            ZipFile.ExtractToDirectory(zipFullPath, xmlTemp);
-            DirectoryHelper.CopyFolder(xmlTemp, tgtDir);
+            var extractDir = Path.Combine(tempDir, "tgt");
+            ZipFile.ExtractToDirectory(zipFullPath, extractDir);
+            DirectoryHelper.CopyFolder(extractDir, tgtDir);
 
             if (cb != null) Prog.Set(cb, CS_PdfConvertStep.Complete, 100);
         }
@@ -824,14 +824,14 @@ namespace Core.ClientService.Client
 
             var zipFullPath = Path.Combine(uploadTempDir, "MergeWord.zip");
 
-            using (var fs = ZipFile.Open(zipFullPath, ZipArchiveMode.Create))
+            using (var zip = ZipFile.Open(zipFullPath, ZipArchiveMode.Create))
             {
                 for (var i = 0; i < srcFullPathList.Count; i++)
                 {
-                    fs.CreateEntryFromFile(srcFullPathList[i], i + Path.GetExtension(srcFullPathList[i]));
+                    zip.CreateEntryFromFile(srcFullPathList[i], i + Path.GetExtension(srcFullPathList[i]));
                 }
             }
-            var mergePdfParam = new MergeWordParam
+            var mergeWordParam = new MergeWordParam
             {
                 MessageId = messageId,
                 FileName = Path.GetFileName(zipFullPath)
@@ -841,7 +841,7 @@ namespace Core.ClientService.Client
                 File.Open(zipFullPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 //获取结果
-                var r = await Proxy.MergeWordAsync(mergePdfParam, stream,
+                var r = await Proxy.MergeWordAsync(mergeWordParam, stream,
                     i => cb?.Invoke(i.To<CS_PdfConvertStep>()),
                     token);
                 //download
@@ -860,9 +860,9 @@ namespace Core.ClientService.Client
             await FileHelper.DeleteDirectoryAsync(uploadTempDir);
 
             //解压
-            var xmlTemp = Path.Combine(tempDir, "tgt");
-            ZipFile.ExtractToDirectory(zipFullPath, xmlTemp);
-            DirectoryHelper.CopyFolder(xmlTemp, tgtDir);
+            var extractDir = Path.Combine(tempDir, "tgt");
+            ZipFile.ExtractToDirectory(zipFullPath, extractDir);
+            DirectoryHelper.CopyFolder(extractDir, tgtDir);
 
             if (cb != null) Prog.Set(cb, CS_PdfConvertStep.Complete, 100);
         }
@@ -870,7 +870,7 @@ namespace Core.ClientService.Client
         public static async Task SplitWordAsync(Guid messageId, string srcFullPath, string tgtDir,
             List<int> pageNumList, Action<StepInfo<CS_PdfConvertStep>> cb = null, CancellationToken token = default)
         {
-            var splitPdfParam = new SplitWordParam
+            var splitWordParam = new SplitWordParam
             {
                 MessageId = messageId,
                 FileName = Path.GetFileName(srcFullPath),
@@ -879,7 +879,7 @@ namespace Core.ClientService.Client
             using var stream =
                 File.Open(srcFullPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             //获取结果
-            var r = await Proxy.SplitWordAsync(splitPdfParam, stream,
+            var r = await Proxy.SplitWordAsync(splitWordParam, stream,
                 i => cb?.Invoke(i.To<CS_PdfConvertStep>()),
                 token);
             string zipFullPath, tempDir;
@@ -896,9 +896,9 @@ namespace Core.ClientService.Client
             }
 
             //解压
-            var xmltemp = Path.Combine(tempDir, "tgt");
-            ZipFile.ExtractToDirectory(zipFullPath, xmltemp);
-            DirectoryHelper.CopyFolder(xmltemp, tgtDir);
+            var extractDir = Path.Combine(tempDir, "tgt");
+            ZipFile.ExtractToDirectory(zipFullPath, extractDir);
+            DirectoryHelper.CopyFolder(extractDir, tgtDir);
 
             if (cb != null) Prog.Set(cb, CS_PdfConvertStep.Complete, 100);
         }
@@ -928,7 +928,7 @@ namespace Core.ClientService.Client
         public static async Task EncryptPdfAsync(Guid messageId, string srcFullPath, string tgtDir, string openPwd,
             string modifyPwd, Action<StepInfo<CS_PdfConvertStep>> cb = null, CancellationToken token = default)
         {
-            var pdfConvertParam = new EncryptPdfParam
+            var encryptPdfParam = new EncryptPdfParam
             {
                 MessageId = messageId,
                 FileName = Path.GetFileName(srcFullPath),
@@ -938,7 +938,7 @@ namespace Core.ClientService.Client
             using var stream =
                 File.Open(srcFullPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             //获取结果
-            var r = await Proxy.EncryptPdfAsync(pdfConvertParam, stream,
+            var r = await Proxy.EncryptPdfAsync(encryptPdfParam, stream,
                 i => cb?.Invoke(i.To<CS_PdfConvertStep>()),
                 token);
             string zipFullPath, tempDir;
@@ -955,9 +955,9 @@ namespace Core.ClientService.Client
             }
 
             //解压
-            var xmlTemp = Path.Combine(tempDir, "tgt");
-            ZipFile.ExtractToDirectory(zipFullPath, xmlTemp);
-            DirectoryHelper.CopyFolder(xmlTemp, tgtDir);
+            var extractDir = Path.Combine(tempDir, "tgt");
+            ZipFile.ExtractToDirectory(zipFullPath, extractDir);
+            DirectoryHelper.CopyFolder(extractDir, tgtDir);
 
             if (cb != null) Prog.Set(cb, CS_PdfConvertStep.Complete, 100);
         }
@@ -965,7 +965,7 @@ namespace Core.ClientService.Client
         public static async Task DecryptPdfAsync(Guid messageId, string srcFullPath, string tgtDir, string openPwd,
             string modifyPwd, Action<StepInfo<CS_PdfConvertStep>> cb = null, CancellationToken token = default)
         {
-            var pdfConvertParam = new DecryptPdfParam
+            var decryptPdfParam = new DecryptPdfParam
             {
                 MessageId = messageId,
                 FileName = Path.GetFileName(srcFullPath),
@@ -975,7 +975,7 @@ namespace Core.ClientService.Client
             using var stream =
                 File.Open(srcFullPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             //获取结果
-            var r = await Proxy.DecryptPdfAsync(pdfConvertParam, stream,
+            var r = await Proxy.DecryptPdfAsync(decryptPdfParam, stream,
                 i => cb?.Invoke(i.To<CS_PdfConvertStep>()),
                 token);
             string zipFullPath, tempDir;
@@ -992,9 +992,9 @@ namespace Core.ClientService.Client
             }
 
             //解压
-            var xmlTemp = Path.Combine(tempDir, "tgt");
-            ZipFile.ExtractToDirectory(zipFullPath, xmlTemp);
-            DirectoryHelper.CopyFolder(xmlTemp, tgtDir);
+            var extractDir = Path.Combine(tempDir, "tgt");
+            ZipFile.ExtractToDirectory(zipFullPath, extractDir);
+            DirectoryHelper.CopyFolder(extractDir, tgtDir);
 
             if (cb != null) Prog.Set(cb, CS_PdfConvertStep.Complete, 100);
         }
@@ -1029,9 +1029,9 @@ namespace Core.ClientService.Client
             }
 
             //解压
-            var xmlTemp = Path.Combine(tempDir, "tgt");
-            ZipFile.ExtractToDirectory(zipFullPath, xmlTemp);
-            DirectoryHelper.CopyFolder(xmlTemp, tgtDir);
+            var extractDir = Path.Combine(tempDir, "tgt");
+            ZipFile.ExtractToDirectory(zipFullPath, extractDir);
+            DirectoryHelper.CopyFolder(extractDir, tgtDir);
 
             if (cb != null) Prog.Set(cb, CS_PdfConvertStep.Complete, 100);
         }
@@ -1065,7 +1065,7 @@ namespace Core.ClientService.Client
             RunMode runMode, TranslateMode translateMode,
             Action<StepInfo<CS_TranslateStep>> cb = null, CancellationToken token = default)
         {
-            var translateFilePara = new ExportFileParam()
+            var exportFileParam = new ExportFileParam()
             {
                 MessageId = messageId,
                 FileLibId = fileLibId,
@@ -1073,7 +1073,7 @@ namespace Core.ClientService.Client
                 RunMode = runMode,
                 TranslateMode = translateMode
             };
-            var r = await Proxy.TranslateFileByFileLibIdAsync(translateFilePara,
+            var r = await Proxy.TranslateFileByFileLibIdAsync(exportFileParam,
                     i => cb?.Invoke(i.To<CS_TranslateStep>()), token);
 
             string zipFullPath, tempDir, tgtFileName;
