@@ -16,7 +16,6 @@ namespace Client.Base.Behaviors {
 
         protected override void OnAttached() {
             base.OnAttached();
-            Client.Base.Base.TaskBarLocation taskBarLocation = Client.Base.Base.TaskBarHelper.GetTaskBarLocation();
             ownerWindow = Window.GetWindow(this.AssociatedObject);
             // Runs once for the current state before subscribing, so a window that starts
             // maximised is padded too.

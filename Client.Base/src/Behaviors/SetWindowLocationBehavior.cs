@@ -33,7 +33,7 @@ namespace Client.Base.Behaviors {
                             // AssociatedObject is null before attach, so an early Location only
                             // takes effect on Loaded.
                             if (behavior != null && behavior.AssociatedObject != null) {
-                                Vector Loc = behavior.SetLocation(newLocation);
+                                Vector Loc = behavior.GetLocation(newLocation);
                                 behavior.AssociatedObject.Top = Loc.Y;
                                 behavior.AssociatedObject.Left = Loc.X;
                             }
@@ -52,7 +52,7 @@ namespace Client.Base.Behaviors {
         private void AssociatedObject_Loaded(object sender, RoutedEventArgs e) {
             // Placement waits for Loaded because ActualWidth and ActualHeight are 0 before the
             // first layout.
-            Vector Loc = SetLocation(this.Location);
+            Vector Loc = GetLocation(this.Location);
             this.AssociatedObject.Left = Loc.X;
             this.AssociatedObject.Top = Loc.Y;
         }
@@ -63,14 +63,14 @@ namespace Client.Base.Behaviors {
         /// 1920x1080 screen, a 40 taskbar and a 300x200 window at 100 percent, BottomRight gives
         /// Left 1620 and Top 840.
         /// </summary>
-        private Vector SetLocation(WindowLocation location) {
+        private Vector GetLocation(WindowLocation location) {
             double Top=0, Left=0;
-            TaskBarLocation Baraction = TaskBarHelper.GetTaskBarLocation();
+            TaskBarLocation taskBarLocation = TaskBarHelper.GetTaskBarLocation();
             System.Drawing.Rectangle PrScreenBounds = System.Windows.Forms.Screen.PrimaryScreen.Bounds;
             System.Drawing.Size TaskSize = TaskBarHelper.getCurTaskbarSize();
             DpiScale Dpi = VisualTreeHelper.GetDpi(this.AssociatedObject);
             double ScreenWidth = PrScreenBounds.Width / Dpi.DpiScaleX, ScreenHeight = PrScreenBounds.Height / Dpi.DpiScaleY, TaskHeight = TaskSize.Height / Dpi.DpiScaleY;
-            switch (Baraction) {
+            switch (taskBarLocation) {
                 case TaskBarLocation.Bottom:
                     switch (location) {
                         case WindowLocation.TopLeft:

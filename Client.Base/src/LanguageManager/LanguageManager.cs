@@ -42,8 +42,7 @@ namespace Client.Base.LanguageManager
                 var LanguageManager = LanguageM;
                 Lang = LangUnit;
             }
-            var temp = Lang.UILangApplicationPath + uri + @".xaml";
-            Lang.Source = new Uri(temp, UriKind.RelativeOrAbsolute);
+            Lang.Source = new Uri(Lang.UILangApplicationPath + uri + @".xaml", UriKind.RelativeOrAbsolute);
         }
 
         public ILangUnit Language

@@ -64,8 +64,7 @@ namespace Client.Base.ModelBase
         public void LogResult(String methodName, String result = null)
         {
             // A null result is logged as the Successed text.
-            var _result = (result == null ? Successed : result);
-            Log.Info($"{methodName}-> Result : {_result}");
+            Log.Info($"{methodName}-> Result : {result ?? Successed}");
         }
         public void LogException(string methodName, Exception result)
         {
